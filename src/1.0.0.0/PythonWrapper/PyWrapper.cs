@@ -69,6 +69,8 @@ namespace Intel.SSR.Wrappers.PythonWrapper
                         throw new Exception("Bad xml Path or exe Path");
 
                     PythonExecuteScript(scriptPaths[i], ref pyRetMsg, ref pyErrMsg);
+                    retMsg = pyRetMsg;
+                    retErr = pyErrMsg;
 
                     if (pyRetMsg.Length > 0)
                         m.wtinfo(pyRetMsg);

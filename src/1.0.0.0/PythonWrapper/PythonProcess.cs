@@ -152,6 +152,8 @@ namespace Intel.SSR.Wrappers.PythonWrapper
                     if ((timeout > 0) && (!P.WaitForExit(timeout)))
                         throw new Exception(string.Format("Timeout: Python script {0}!", pyscripts[i]));
                     P.WaitForExit();                    
+                    P.CancelOutputRead();
+                    P.CancelErrorRead();
                 }
             }
             catch (Exception ex)
