@@ -12,7 +12,7 @@ namespace Intel.SSR.Wrappers.PythonWrapper.Tests
         public void ScriptsRunInTurnWithTheirArguments()
         {
             string first = Script("first.py", "import sys\nprint('first', sys.argv[1:])\nprint('first err', file=sys.stderr)");
-            string second = Script("second.py", "import sys\nprint('second', sys.argv[1:])\nprint('second done')");
+            string second = Script("second script.py", "import sys\nprint('second', sys.argv[1:])\nprint('second done')");
             List<Process> started = new List<Process>();
             PythonProcess process = new PythonProcess(m, Python, "-config test.xml");
             process.RunningPyProcess += started.Add;

@@ -138,9 +138,9 @@ namespace Intel.SSR.Wrappers.PythonWrapper
                         continue;
                     }
                     if (string.IsNullOrEmpty(ScriptArguments))
-                        P.StartInfo.Arguments = string.Format("{0} {1} ", "-u", pyscripts[i]);
+                        P.StartInfo.Arguments = string.Format("{0} \"{1}\" ", "-u", pyscripts[i]);
                     else
-                        P.StartInfo.Arguments = string.Format("{0} {1} {2}", "-u", pyscripts[i], ScriptArguments);                    
+                        P.StartInfo.Arguments = string.Format("{0} \"{1}\" {2}", "-u", pyscripts[i], ScriptArguments);                    
 
                     P.Start();
                     P.BeginOutputReadLine();
