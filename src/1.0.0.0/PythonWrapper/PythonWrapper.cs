@@ -63,10 +63,9 @@ namespace Intel.SSR.Wrappers.PythonWrapper
         /// <returns></returns>
         public bool PythonExecuteScript(String pathToPy,ref string retMsg, ref string retErrMsg)
         {
-            StringBuilder tempStirng = new StringBuilder(pathToPy);
-            Encoding encoding = Encoding.UTF8;
-            byte[] firstArr = null;
-            byte[] secondArr = null;
+            StringBuilder pathBuffer = new StringBuilder(pathToPy);
+            byte[] msgBytes = null;
+            byte[] errMsgBytes = null;
             IntPtr BufferMsg = IntPtr.Zero;
             IntPtr BufferErrMsg = IntPtr.Zero;
             int MsgLen = 0;
@@ -75,15 +74,15 @@ namespace Intel.SSR.Wrappers.PythonWrapper
             {
                 BufferMsg = Marshal.AllocHGlobal(100);
                 BufferErrMsg = Marshal.AllocHGlobal(100);
-                PyExecuteScript(tempStirng, BufferMsg, out MsgLen, BufferErrMsg, out ErrMsgLen);
+                PyExecuteScript(pathBuffer, BufferMsg, out MsgLen, BufferErrMsg, out ErrMsgLen);
 
-                firstArr = new Byte[MsgLen];
-                secondArr = new Byte[ErrMsgLen];
+                msgBytes = new Byte[MsgLen];
+                errMsgBytes = new Byte[ErrMsgLen];
 
-                Marshal.Copy(BufferMsg, firstArr, 0, firstArr.Length);
-                Marshal.Copy(BufferErrMsg, secondArr, 0, secondArr.Length);
-                retMsg = encoding.GetString(firstArr).Trim();;
-                retErrMsg = encoding.GetString(secondArr).Trim();;
+                Marshal.Copy(BufferMsg, msgBytes, 0, msgBytes.Length);
+                Marshal.Copy(BufferErrMsg, errMsgBytes, 0, errMsgBytes.Length);
+                retMsg = Encoding.UTF8.GetString(msgBytes).Trim();
+                retErrMsg = Encoding.UTF8.GetString(errMsgBytes).Trim();
                 return true;
             }
             catch (Exception ex)
