@@ -10,7 +10,7 @@ namespace Intel.SSR.Wrappers.PythonWrapper
     public delegate void RunningPythonProcess(Process pyProcess);
     public class PythonProcess
     {
-        private Process P;
+        private Process pyProcess;
         private stlibs.stlibs m;
         private int timeout = 0;
         public event RunningPythonProcess RunningPyProcess;
@@ -118,16 +118,16 @@ namespace Intel.SSR.Wrappers.PythonWrapper
         {
             try
             {
-                P = new Process();
-                P.OutputDataReceived += OnOutputDataReceivedMsg;
-                P.ErrorDataReceived += OnOutputDataReceivedErrMsg;
-                P.StartInfo.UseShellExecute = false;
-                P.StartInfo.RedirectStandardOutput = true;
-                P.StartInfo.RedirectStandardError = true;
-                P.StartInfo.CreateNoWindow = true;
+                pyProcess = new Process();
+                pyProcess.OutputDataReceived += OnOutputDataReceivedMsg;
+                pyProcess.ErrorDataReceived += OnErrorDataReceivedMsg;
+                pyProcess.StartInfo.UseShellExecute = false;
+                pyProcess.StartInfo.RedirectStandardOutput = true;
+                pyProcess.StartInfo.RedirectStandardError = true;
+                pyProcess.StartInfo.CreateNoWindow = true;
 
                 //default python 
-                P.StartInfo.FileName = PySoftVersion.ToString();   
+                pyProcess.StartInfo.FileName = PySoftVersion.ToString();   
 
                 // -u option enable python global flags unbuffer(-u)
                 for (int i = 0; i < pyscripts.Length; i++)
@@ -138,22 +138,22 @@ namespace Intel.SSR.Wrappers.PythonWrapper
                         continue;
                     }
                     if (string.IsNullOrEmpty(ScriptArguments))
-                        P.StartInfo.Arguments = string.Format("{0} \"{1}\" ", "-u", pyscripts[i]);
+                        pyProcess.StartInfo.Arguments = string.Format("{0} \"{1}\" ", "-u", pyscripts[i]);
                     else
-                        P.StartInfo.Arguments = string.Format("{0} \"{1}\" {2}", "-u", pyscripts[i], ScriptArguments);                    
+                        pyProcess.StartInfo.Arguments = string.Format("{0} \"{1}\" {2}", "-u", pyscripts[i], ScriptArguments);                    
 
-                    P.Start();
-                    P.BeginOutputReadLine();
-                    P.BeginErrorReadLine();
+                    pyProcess.Start();
+                    pyProcess.BeginOutputReadLine();
+                    pyProcess.BeginErrorReadLine();
                     //call event
                     if (RunningPyProcess != null)
-                        RunningPyProcess(P);
+                        RunningPyProcess(pyProcess);
 
-                    if ((timeout > 0) && (!P.WaitForExit(timeout)))
+                    if ((timeout > 0) && (!pyProcess.WaitForExit(timeout)))
                         throw new Exception(string.Format("Timeout: Python script {0}!", pyscripts[i]));
-                    P.WaitForExit();                    
-                    P.CancelOutputRead();
-                    P.CancelErrorRead();
+                    pyProcess.WaitForExit();                    
+                    pyProcess.CancelOutputRead();
+                    pyProcess.CancelErrorRead();
                 }
             }
             catch (Exception ex)
@@ -173,17 +173,17 @@ namespace Intel.SSR.Wrappers.PythonWrapper
             {
                 if (((e != null) && (e.Data != null)))
                     if (m != null)
-                        m.wtinfo(e.Data.ToString());
+                        m.wtinfo(e.Data);
             }
             catch (Exception) { }
         }
-        void OnOutputDataReceivedErrMsg(object sender, DataReceivedEventArgs e)
+        void OnErrorDataReceivedMsg(object sender, DataReceivedEventArgs e)
         {
             try
             {
                 if (((e != null) && (e.Data != null)))
                     if (m != null)
-                        m.wterror(e.Data.ToString());
+                        m.wterror(e.Data);
             }
             catch (Exception) { }
         }
